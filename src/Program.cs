@@ -48,12 +48,12 @@ namespace velnoTro
                 proc.FileName = Assembly.GetEntryAssembly().CodeBase;
 
                 // With shell execution on, "runas" makes Windows show the elevation prompt; if the
-                // user declines, Process.Start throws and nothing catches it here.
+                // user declines, Process.Start throws and this copy just ends.
                 proc.Verb = "runas";
 
                 // Passes the resolved version on so the elevated copy picks it up as args[0].
                 proc.Arguments = cCore.currentVersion;
-                Process.Start(proc);
+                try { Process.Start(proc); } catch (System.ComponentModel.Win32Exception) { }
 
                 // finally exit the process
                 Application.Exit();
