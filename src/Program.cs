@@ -91,13 +91,13 @@ namespace velnoTro
                         // pointing it at nothing.
                         if (!File.Exists(iconPath)) return;
 
-                        var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
+                        using var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
                         var keys = key.GetSubKeyNames();
                         for (int k = 0; k < keys.Length; k++)
                         {
                             // A subkey that cannot be opened returns null, which throws and is
                             // swallowed by the empty catch, ending the search early.
-                            var rk = key.OpenSubKey(keys[k], true);
+                            using var rk = key.OpenSubKey(keys[k], true);
                             var val = rk.GetValue("DisplayName");
                             // Only the first entry whose DisplayName is exactly "velnoTro" gets
                             // the icon.
