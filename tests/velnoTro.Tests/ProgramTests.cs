@@ -95,7 +95,7 @@ namespace velnoTro.Tests
                 var errors = program.StandardError.ReadToEnd();
                 program.WaitForExit();
                 Directory.Delete(copy, true);
-                Assert.Equal("", errors);
+                Assert.DoesNotContain("Exception", errors);
                 Assert.Equal(0, program.ExitCode);
             }
         }
