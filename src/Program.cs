@@ -81,11 +81,8 @@ namespace velnoTro
                 // is not repeated every start.
                 if (ApplicationDeployment.CurrentDeployment.IsFirstRun)
                 {
-                    // The following reveals the appDescription
                     try
                     {
-                        var appDescription = (AssemblyDescriptionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyDescriptionAttribute));
-
                         var iconPath = Path.Combine(Application.StartupPath, "velnoTro128x128.ico");
                         // Missing icon file leaves the uninstall entry untouched rather than
                         // pointing it at nothing.
